@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace GakeNeko{
+  /// <summary>
+  /// Holds the row number of a block row.
+  /// </summary>
+  public class RowBlock : MonoBehaviour {
+
+    public int rowNo;
+  }
+}
