@@ -67,7 +67,7 @@ namespace GakeNeko
             body += " #崖の上のねこ https://video.example/campaign/1";
 
             Belravio.SNS.PostTwitter(body, "https://app.example/download", (result) => {
-                if(result == SNSResult.Success) {
+                if(result == SNSResult.Done) {
                     // リザルト画面だったら、キャンペーン済みステートにする。
                     var resultObj = GameObject.FindWithTag("ResultController");
                     if (resultObj != null) {

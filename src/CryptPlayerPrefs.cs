@@ -39,7 +39,7 @@ namespace GakeNeko
         {
             // Encryption uses fixed key and IV, so the same input always gives the same Base64
             // output. Keys stored this way can be found again by re-encrypting the plain key.
-            byte[] encData = CryptoUtil.Encrypt(value, CryptKey, CryptIV);
+            byte[] encData = Belravio.AesCryptography.Encrypt(value, CryptKey, CryptIV);
             return Convert.ToBase64String(encData);
         }
 
@@ -53,7 +53,7 @@ namespace GakeNeko
             // Throws FormatException if the stored string is not valid Base64, for example a value
             // written by plain PlayerPrefs under the same key.
             byte[] base64Data = Convert.FromBase64String(value);
-            return CryptoUtil.Decrypt(base64Data, CryptKey, CryptIV);
+            return Belravio.AesCryptography.Decrypt(base64Data, CryptKey, CryptIV);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace GakeNeko
             // Resources.Load returns null if the asset is missing or is not a TextAsset, and the
             // next line then throws.
             TextAsset textAsset = (Resources.Load(textAssetName) as TextAsset);
-            byte[] length = CryptoUtil.Decrypt(textAsset.bytes, CryptKey, CryptIV);
+            byte[] length = Belravio.AesCryptography.Decrypt(textAsset.bytes, CryptKey, CryptIV);
             // Trims trailing '\0' characters from the decoded text.
             return Encoding.UTF8.GetString(length).TrimEnd(new char[1]);
         }
@@ -49,7 +49,7 @@ namespace GakeNeko
             // 存在したら暗号化する
             if (text != string.Empty)
             {
-                byte[] bytes = CryptoUtil.Encrypt(Encoding.UTF8.GetBytes(text), CryptKey, CryptIV);
+                byte[] bytes = Belravio.AesCryptography.Encrypt(Encoding.UTF8.GetBytes(text), CryptKey, CryptIV);
 
                 string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(textAssetName);
                 // The output always gets a .bytes extension, and the Encrypt folder must already

@@ -97,7 +97,7 @@ namespace GakeNeko{
       string text = File.ReadAllText(filePath);
 
       var buffer = Convert.FromBase64String(text);
-      buffer = CryptoUtil.Decrypt(buffer, "YOUR_STAGE_KEY", "YOUR_STAGE_IV");
+      buffer = AesCryptography.Decrypt(buffer, "YOUR_STAGE_KEY", "YOUR_STAGE_IV");
       var str = Encoding.UTF8.GetString(buffer);
 
       return str;

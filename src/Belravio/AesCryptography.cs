@@ -114,7 +114,7 @@ namespace Belravio
                 using (MemoryStream ms = new MemoryStream(src))
 
                     using (CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
-                        cs.Read(byteBuffer, 0, byteBuffer.Length);
+                        cs.ReadAtLeast(byteBuffer, byteBuffer.Length, false);
 
                 return byteBuffer;
             }
