@@ -148,7 +148,7 @@ namespace GakeNeko
             // The balloon is cleared first; the open dialog then blocks ShowBalloon until it
             // closes.
             this.balloonController.HideBalloon();  // このフレーム中にまた出さないように先に消す
-            this.campaignDialog.Show();
+            this.campaignDialog.Show(false);
         }
 
         // --------------------------------------------------
@@ -181,7 +181,7 @@ namespace GakeNeko
         {
             if (inputField.text.Length == 0)
             {
-                inputField.text = string.Empty + 2.6f;
+                inputField.text = string.Empty + StageManager.Instance.currentStageNo;
             }
 
             // 入力フィールドは数字のみに制限しているので、整数化可能な値になっているはず

@@ -46,7 +46,7 @@ namespace GakeNeko
 			Cleanup();
 			coinCreator.Cleanup();
 
-			stageData = devStageLoader.LoadEncryptStageData(stageNo);
+			stageData = devStageLoader.LoadStageData(stageNo);
 
 			coinCreator.Setup();
 
