@@ -98,7 +98,7 @@ namespace GakeNeko{
 
       var buffer = Convert.FromBase64String(text);
       buffer = AesCryptography.Decrypt(buffer, "YOUR_STAGE_KEY", "YOUR_STAGE_IV");
-      var str = Encoding.UTF8.GetString(buffer);
+      var str = Encoding.UTF8.GetString(buffer).TrimEnd('\0');
 
       return str;
     }

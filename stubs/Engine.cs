@@ -532,7 +532,9 @@ namespace UnityEngine
                 case Object o:
                     return map.TryGetValue(o, out var clone) ? clone : o;
                 case IInstantiateCopy copyable:
-                    return copyable.CopyForInstantiate();
+                    // A listener on an object inside the original is pointed at its clone.
+                    return copyable.CopyForInstantiate(d => d.Target is Object target && map.TryGetValue(target, out var to)
+                        ? Delegate.CreateDelegate(d.GetType(), to, d.Method) : d);
                 case Array array:
                     var newArray = (Array)array.Clone();
                     for (int i = 0; i < newArray.Length; i++)

@@ -1,7 +1,9 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Graphic, Text, Image, Sprite, Selectable, Button, InputField, Canvas,
 // CanvasScaler, RenderMode), its event system (UnityEngine.EventSystems.EventSystem) and its events
 // (UnityEngine.Events: UnityAction, UnityEvent, UnityEvent<T0>). State only: nothing is drawn.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -9,7 +11,7 @@ namespace UnityEngine
     // A field value that Instantiate replaces with its own copy (see Engine.Instantiate).
     public interface IInstantiateCopy
     {
-        object CopyForInstantiate();
+        object CopyForInstantiate(Func<Delegate, Delegate> rebind);
     }
 
     public class Sprite : Object
@@ -63,10 +65,10 @@ namespace UnityEngine.Events
             }
         }
 
-        public object CopyForInstantiate()
+        public object CopyForInstantiate(Func<Delegate, Delegate> rebind)
         {
             var copy = (UnityEvent)MemberwiseClone();
-            copy.listeners = new List<UnityAction>(listeners);
+            copy.listeners = listeners.Select(l => (UnityAction)rebind(l)).ToList();
             return copy;
         }
     }
@@ -89,10 +91,10 @@ namespace UnityEngine.Events
             }
         }
 
-        public object CopyForInstantiate()
+        public object CopyForInstantiate(Func<Delegate, Delegate> rebind)
         {
             var copy = (UnityEvent<T0>)MemberwiseClone();
-            copy.listeners = new List<UnityAction<T0>>(listeners);
+            copy.listeners = listeners.Select(l => (UnityAction<T0>)rebind(l)).ToList();
             return copy;
         }
     }
