@@ -60,6 +60,11 @@ namespace UnityEngine
             foreach (var go in objects)
             {
                 go.destroyed = true;
+                // Its components too, so a Singleton's Instance from before the reset equals null.
+                foreach (var component in go.components)
+                {
+                    component.destroyed = true;
+                }
             }
             objects.Clear();
             behaviours.Clear();

@@ -77,7 +77,9 @@ namespace GakeNeko.Tests
                     bool goingRight = Player.frontDir.z > 0.5f;
                     if (route.TryGetValue(row, out bool right) && right != goingRight)
                     {
-                        Do("tap");
+                        // A tap as Do("tap") makes it, but leaving what was printed for the caller.
+                        Engine.Touch();
+                        Engine.Step();
                     }
                 }
                 return Controller.gameStatus == GameController.GameStatus.GameComplete;
