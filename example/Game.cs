@@ -59,8 +59,7 @@ namespace GakeNekoStart
                     var button = Find<Button>(rest);
                     if (button == null) return Missing("button", rest);
                     if (!button.interactable || !button.enabled) return "button " + rest + " is disabled";
-                    button.onClick.Invoke();
-                    Engine.Step();
+                    Engine.Step(button.onClick.Invoke);
                     return null;
                 }
 
@@ -71,9 +70,11 @@ namespace GakeNekoStart
                     string text = parts.Length > 1 ? parts[1] : "";
                     var field = Find<InputField>(name);
                     if (field == null) return Missing("input field", name);
-                    field.text = text;
-                    field.onEndEdit.Invoke(text);
-                    Engine.Step();
+                    Engine.Step(() =>
+                    {
+                        field.text = text;
+                        field.onEndEdit.Invoke(text);
+                    });
                     return null;
                 }
 
@@ -83,8 +84,7 @@ namespace GakeNekoStart
                     if (parts.Length < 2) return "usage: send OBJECT METHOD [ARG]";
                     var target = GameObject.Find(parts[0]);
                     if (target == null) return "no object " + parts[0];
-                    target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null);
-                    Engine.Step();
+                    Engine.Step(() => target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null));
                     return null;
                 }
 

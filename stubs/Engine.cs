@@ -128,7 +128,9 @@ namespace UnityEngine
             }
         }
 
-        public static void Step()
+        // One frame; `input` (a click, a typed text, a native message) acts after the Start calls, as the
+        // event system's own Update would.
+        public static void Step(Action input = null)
         {
             TouchActive = touchQueued;
             PointerOverUI = touchQueued && touchQueuedOverUI;
@@ -142,6 +144,7 @@ namespace UnityEngine
                     Call(behaviour, "Start");
                 }
             }
+            input?.Invoke();
             RunInvokes();
             foreach (var behaviour in behaviours.ToList())
             {
