@@ -448,7 +448,7 @@ namespace GakeNekoStart
             return Engine.MakePrefab(go);
         }
 
-        static GameObject UI(string name, Transform parent, float width, float height)
+        internal static GameObject UI(string name, Transform parent, float width, float height)
         {
             var go = new GameObject(name);
             var rect = go.AddComponent<RectTransform>();
@@ -457,7 +457,7 @@ namespace GakeNekoStart
             return go;
         }
 
-        static GameObject CanvasObject(string name)
+        internal static GameObject CanvasObject(string name)
         {
             var go = UI(name, null, Width, Height);
             go.AddComponent<Canvas>();
@@ -465,9 +465,11 @@ namespace GakeNekoStart
             return go;
         }
 
-        static Text TextObject(string name, Transform parent, string text)
+        internal static Text TextObject(string name, Transform parent, string text, Vector2 position = default)
         {
-            var t = UI(name, parent, 400f, 60f).AddComponent<Text>();
+            var go = UI(name, parent, 400f, 60f);
+            go.GetComponent<RectTransform>().anchoredPosition = position;
+            var t = go.AddComponent<Text>();
             t.text = text;
             return t;
         }
@@ -486,7 +488,7 @@ namespace GakeNekoStart
             return UI(name, parent, width, height).AddComponent<Image>();
         }
 
-        static Button ButtonObject(string name, Transform parent, UnityAction onClick)
+        internal static Button ButtonObject(string name, Transform parent, UnityAction onClick)
         {
             var go = UI(name, parent, 120f, 120f);
             var image = go.AddComponent<Image>();

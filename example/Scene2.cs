@@ -53,30 +53,30 @@ namespace GakeNekoStart
             controller.catMesh.SetActive(false);
 
             // ---- UI ----
-            var canvas = SceneUI.CanvasObject("Canvas");
+            var canvas = Scene0.CanvasObject("Canvas");
 
-            var numOfCoin = SceneUI.UI("NumOfCoin", canvas.transform, 240f, 60f).AddComponent<NumOfCoin>();
+            var numOfCoin = Scene0.UI("NumOfCoin", canvas.transform, 240f, 60f).AddComponent<NumOfCoin>();
             numOfCoin.GetComponent<RectTransform>().anchoredPosition = new Vector2(160f, 500f);
             numOfCoin.fadeSpeed = 0.05f;
-            numOfCoin.image = SceneUI.UI("CoinIcon", numOfCoin.transform, 60f, 60f).AddComponent<Image>();
+            numOfCoin.image = Scene0.UI("CoinIcon", numOfCoin.transform, 60f, 60f).AddComponent<Image>();
             numOfCoin.image.color = Transparent(numOfCoin.image.color);
-            numOfCoin.text = SceneUI.TextObject("CoinText", numOfCoin.transform, "", new Vector2(60f, 0f));
+            numOfCoin.text = Scene0.TextObject("CoinText", numOfCoin.transform, "", new Vector2(60f, 0f));
             numOfCoin.text.color = Transparent(numOfCoin.text.color);
             controller.numOfCoin = numOfCoin;
 
-            var openButton = SceneUI.ButtonObject("OpenButton", canvas.transform, controller.OnTapOpenButton);
+            var openButton = Scene0.ButtonObject("OpenButton", canvas.transform, controller.OnTapOpenButton);
             openButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -300f);
             openButton.image.color = Transparent(openButton.image.color);
             var open = openButton.gameObject.AddComponent<OpenButton>();
             open.image = openButton.image;
             open.fadeSpeed = 0.05f;
-            open.coinImage = SceneUI.UI("OpenCoinIcon", openButton.transform, 40f, 40f).AddComponent<Image>();
-            open.coinText = SceneUI.TextObject("OpenCoinText", openButton.transform, "250", new Vector2(20f, 0f));
+            open.coinImage = Scene0.UI("OpenCoinIcon", openButton.transform, 40f, 40f).AddComponent<Image>();
+            open.coinText = Scene0.TextObject("OpenCoinText", openButton.transform, "250", new Vector2(20f, 0f));
             controller.openButton = open;
 
-            controller.resultText = SceneUI.TextObject("ResultText", canvas.transform, "", new Vector2(0f, -180f));
+            controller.resultText = Scene0.TextObject("ResultText", canvas.transform, "", new Vector2(0f, -180f));
 
-            controller.backButton = SceneUI.ButtonObject("BackButton", canvas.transform, controller.OnTapBackButton);
+            controller.backButton = Scene0.ButtonObject("BackButton", canvas.transform, controller.OnTapBackButton);
             controller.backButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(-240f, 500f);
         }
 
