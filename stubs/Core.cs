@@ -180,8 +180,6 @@ namespace UnityEngine
 
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.Objects.Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
     }
@@ -254,10 +252,5 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, routine);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
 
-        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
-
         public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
 
         public Vector3 position
@@ -28,7 +26,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue;
-            set => localRotationValue = parentValue == null ? value : Inverse(parentValue.rotation) * value;
+            set => localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
@@ -51,10 +49,6 @@ namespace UnityEngine
         public Transform parent { get => parentValue; set => SetParent(value, true); }
 
         public Transform root => parentValue == null ? this : parentValue.root;
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -80,7 +74,7 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             var inParent = parentValue == null ? point : parentValue.InverseTransformPoint(point);
-            var p = Inverse(localRotationValue) * (inParent - localPositionValue);
+            var p = Quaternion.Inverse(localRotationValue) * (inParent - localPositionValue);
             var s = localScaleValue;
             return new Vector3(s.x == 0 ? 0 : p.x / s.x, s.y == 0 ? 0 : p.y / s.y, s.z == 0 ? 0 : p.z / s.z);
         }
@@ -99,8 +93,6 @@ namespace UnityEngine
         public Transform FindChild(string name) => Find(name);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-
-        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         internal virtual void CopyFrom(Transform other)
         {

@@ -569,15 +569,10 @@ namespace UnityEngine
 
         public static float deltaTime => Engine.FrameTime * timeScale;
 
-        public static float unscaledDeltaTime => Engine.FrameTime;
-
         public static float fixedDeltaTime => Engine.FrameTime;
 
         public static float time => (float)Engine.Now;
 
-        public static int frameCount => Engine.FrameCount;
-
-        public static float realtimeSinceStartup => Engine.FrameCount * Engine.FrameTime;
     }
 
     public enum TouchPhase
@@ -602,7 +597,6 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) => new Touch { fingerId = index, phase = TouchPhase.Began, position = new Vector2(Screen.width / 2, Screen.height / 2) };
 
-        public static bool GetMouseButtonDown(int button) => Engine.TouchActive;
     }
 
     public class YieldInstruction

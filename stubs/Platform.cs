@@ -50,8 +50,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool isEditor => false;
-
         // The folder holding Resources (Unity's Assets): UNITY_DATA_PATH, else the nearest src/ with a
         // Resources folder, looking up from the current folder and from the program's folder.
         public static string dataPath
@@ -190,18 +188,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save() =>
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
 
@@ -242,9 +228,6 @@ namespace UnityEngine
         private static string rootValue;
         private static bool rootSet;
 
-        // Requests still on their way (the host may wait for them before running frames on).
-        private static int pendingCount;
-
         private volatile bool done;
         private byte[] data = new byte[0];
         private string errorValue;
@@ -274,7 +257,6 @@ namespace UnityEngine
             else if (root.StartsWith("http://") || root.StartsWith("https://"))
             {
                 string target = root.TrimEnd('/') + uri.PathAndQuery;
-                Interlocked.Increment(ref pendingCount);
                 Task.Run(() => Get(target));
             }
             else
@@ -292,8 +274,6 @@ namespace UnityEngine
         }
 
         public string url { get; }
-
-        public static int Pending => Volatile.Read(ref pendingCount);
 
         public bool isDone => done;
 
@@ -321,7 +301,6 @@ namespace UnityEngine
             {
                 Finish(null, e.Message);
             }
-            Interlocked.Decrement(ref pendingCount);
         }
 
         private void Finish(byte[] body, string error)
