@@ -5,25 +5,9 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public AudioClip()
-        {
-        }
+        public bool LoadAudioData() => true;
 
-        public AudioClip(string name) => this.name = name;
-
-        public bool isLoaded { get; private set; }
-
-        public bool LoadAudioData()
-        {
-            isLoaded = true;
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            isLoaded = false;
-            return true;
-        }
+        public bool UnloadAudioData() => true;
     }
 
     public class AudioSource : Behaviour

@@ -153,6 +153,8 @@ namespace UnityEngine
         {
             var colliders = Engine.Objects.Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled).ToList();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            var solids = colliders.Where((c, i) => !c.isTrigger && (bodies[i] == null || bodies[i].isKinematic)).ToList();
             foreach (var body in Engine.Objects.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Rigidbody>()).ToList())
             {
                 if (body.isKinematic)
@@ -163,9 +165,9 @@ namespace UnityEngine
                 body.velocity += body.pendingVelocityChange + (body.useGravity ? gravity * dt : Vector3.zero);
                 body.pendingVelocityChange = Vector3.zero;
                 body.transform.position += body.velocity * dt;
-                foreach (var own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+                foreach (var own in colliders.Where((c, i) => !c.isTrigger && bodies[i] == body))
                 {
-                    foreach (var other in colliders.Where(c => !c.isTrigger && IsSolid(c)))
+                    foreach (var other in solids)
                     {
                         var a = own.bounds;
                         var b = other.bounds;
@@ -182,14 +184,14 @@ namespace UnityEngine
             var events = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
-                var bodyA = colliders[i].attachedRigidbody;
+                var bodyA = bodies[i];
                 for (int j = 0; j < colliders.Count; j++)
                 {
                     if (i == j)
                     {
                         continue;
                     }
-                    var bodyB = colliders[j].attachedRigidbody;
+                    var bodyB = bodies[j];
                     if (bodyA == null || (bodyB != null && j < i) || bodyA == bodyB)
                     {
                         continue;
@@ -223,12 +225,6 @@ namespace UnityEngine
                     Send(b, "OnCollisionEnter", new Collision { collider = a });
                 }
             }
-        }
-
-        private static bool IsSolid(Collider c)
-        {
-            var body = c.attachedRigidbody;
-            return body == null || body.isKinematic;
         }
 
         private static void Send(Collider to, string message, object arg)

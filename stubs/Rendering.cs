@@ -216,8 +216,6 @@ namespace UnityEngine
                 trueBools.Add(name);
             }
         }
-
-        public bool GetBool(string name) => trueBools.Contains(name);
     }
 
     public class ParticleSystem : Component
