@@ -67,12 +67,12 @@ namespace GakeNeko
         public static void SaveStageStates(int[] states)
         {
             // Stores the whole array under one key. Element i holds the state of stage i+1.
-            CryptPlayerPrefs.SetIntArray(StageStateKey, states);
+            Belravio.CryptPlayerPrefs.SetIntArray(StageStateKey, states);
         }
 
         public static int[] LoadStageStates()
         {
-            return CryptPlayerPrefs.GetIntArray(StageStateKey);
+            return Belravio.CryptPlayerPrefs.GetIntArray(StageStateKey);
         }
 
 		public static void SaveCampaignUserCode(string code)
@@ -89,12 +89,12 @@ namespace GakeNeko
 
 		public static void SaveCharacterStates(int[] states)
 		{
-			CryptPlayerPrefs.SetIntArray(CharacterStateKey, states);
+			Belravio.CryptPlayerPrefs.SetIntArray(CharacterStateKey, states);
 		}
 
         public static int[] LoadCharacterStates()
         {
-            return CryptPlayerPrefs.GetIntArray(CharacterStateKey);
+            return Belravio.CryptPlayerPrefs.GetIntArray(CharacterStateKey);
         }
 
         public static void SaveSelectedCharacterNo(int no)

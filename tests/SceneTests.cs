@@ -130,5 +130,22 @@ namespace GakeNeko.Tests
             Object.FindObjectOfType<RouletteController>().OnTapOpenButton();
             Assert.Equal(650, TestGame.Coins);
         }
+
+        [Fact]
+        public void Roulette_AllCatsUnlocked_HasNothingLeftAfterRestart()
+        {
+            var game = new TestGame();
+            for (int type = 0; type < CharacterManager.NumOfCharacterType; type++)
+            {
+                CharacterManager.Instance.UnlockCharacter(type);
+            }
+            // The saved cat states come back at the length saved, with no extra locked cats.
+            game = game.Restart();
+            SceneManager.LoadScene(2);
+            string screen = game.Do("wait 2");
+            Assert.Contains("text CoinText: 250", screen);
+            Assert.Contains("button OpenButton [off]", screen);
+            Assert.Contains("text ResultText: もうあげられるものはないにゃ", screen);
+        }
     }
 }
