@@ -29,17 +29,6 @@ namespace UnityEngine
             set => localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
-        public Vector3 lossyScale
-        {
-            get
-            {
-                var s = parentValue == null ? Vector3.one : parentValue.lossyScale;
-                return new Vector3(s.x * localScaleValue.x, s.y * localScaleValue.y, s.z * localScaleValue.z);
-            }
-        }
-
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 right => rotation * Vector3.right;

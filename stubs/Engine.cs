@@ -23,13 +23,10 @@ namespace UnityEngine
         private static int suspendAwake;
         private static int? pendingScene;
         private static bool touchQueued;
-        private static bool touchQueuedOverUI;
 
         public static List<string> Printed { get; } = new List<string>();
 
         public static bool Echo { get; set; }
-
-        public static bool PointerOverUI { get; private set; }
 
         internal static bool TouchActive { get; private set; }
 
@@ -76,7 +73,7 @@ namespace UnityEngine
             Peripherals.Reset();
             suspendAwake = 0;
             pendingScene = null;
-            touchQueued = TouchActive = PointerOverUI = false;
+            touchQueued = TouchActive = false;
             Now = 0;
             FrameCount = 0;
             Time.timeScale = 1.0f;
@@ -113,11 +110,7 @@ namespace UnityEngine
             return go;
         }
 
-        public static void Touch(bool overUI = false)
-        {
-            touchQueued = true;
-            touchQueuedOverUI = overUI;
-        }
+        public static void Touch() => touchQueued = true;
 
         public static void Run(float seconds)
         {
@@ -133,7 +126,6 @@ namespace UnityEngine
         public static void Step(Action input = null)
         {
             TouchActive = touchQueued;
-            PointerOverUI = touchQueued && touchQueuedOverUI;
             touchQueued = false;
 
             foreach (var behaviour in behaviours.ToList())
@@ -162,7 +154,7 @@ namespace UnityEngine
                     Call(behaviour, "OnGUI");
                 }
             }
-            TouchActive = PointerOverUI = false;
+            TouchActive = false;
             ProcessDestroys(false);
             if (pendingScene is int scene)
             {
@@ -182,14 +174,20 @@ namespace UnityEngine
             if (component is MonoBehaviour behaviour && !component.gameObject.isPrefab)
             {
                 behaviours.Add(behaviour);
-                if (suspendAwake > 0)
-                {
-                    pendingAwake.Add(behaviour);
-                }
-                else
-                {
-                    Awake(behaviour);
-                }
+                AwakeOrQueue(behaviour);
+            }
+        }
+
+        // Awake now, or once the scene or clone being built is complete.
+        private static void AwakeOrQueue(MonoBehaviour behaviour)
+        {
+            if (suspendAwake > 0)
+            {
+                pendingAwake.Add(behaviour);
+            }
+            else
+            {
+                Awake(behaviour);
             }
         }
 
@@ -258,14 +256,7 @@ namespace UnityEngine
                 {
                     if (!behaviour.awoken)
                     {
-                        if (suspendAwake > 0)
-                        {
-                            pendingAwake.Add(behaviour);
-                        }
-                        else
-                        {
-                            Awake(behaviour);
-                        }
+                        AwakeOrQueue(behaviour);
                     }
                     else if (behaviour.enabled)
                     {
@@ -493,7 +484,7 @@ namespace UnityEngine
 
         private static GameObject Clone(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { tag = source.tag };
             go.activeSelfValue = source.activeSelfValue;
             if (source.transform.GetType() != typeof(Transform))
             {

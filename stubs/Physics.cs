@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public bool isKinematic { get; set; }
 
-        public bool useGravity { get; set; } = true;
-
         public float mass { get; set; } = 1.0f;
 
         public Vector3 velocity { get; set; } = Vector3.zero;
@@ -162,7 +160,7 @@ namespace UnityEngine
                     body.pendingVelocityChange = Vector3.zero;
                     continue;
                 }
-                body.velocity += body.pendingVelocityChange + (body.useGravity ? gravity * dt : Vector3.zero);
+                body.velocity += body.pendingVelocityChange + gravity * dt;
                 body.pendingVelocityChange = Vector3.zero;
                 body.transform.position += body.velocity * dt;
                 foreach (var own in colliders.Where((c, i) => !c.isTrigger && bodies[i] == body))

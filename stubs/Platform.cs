@@ -352,8 +352,6 @@ namespace UnityEngine
 
         private sealed class RefusingLocalUser : ILocalUser
         {
-            public bool authenticated => false;
-
             public void Authenticate(Action<bool> callback)
             {
                 Engine.Print("social: sign-in refused");
@@ -367,8 +365,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-
         void Authenticate(Action<bool> callback);
     }
 }

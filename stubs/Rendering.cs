@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
-
         // Half the height of the view in world units.
         public float orthographicSize { get; set; } = 5f;
 
@@ -191,9 +189,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        // Lists, so that Instantiate gives a clone its own (see Engine.CopyValue).
+        // A list, so that Instantiate gives a clone its own (see Engine.CopyValue).
         private List<string> triggers = new List<string>();
-        private List<string> trueBools = new List<string>();
 
         // No state machine consumes triggers: a trigger stays set until ResetTrigger.
         public void SetTrigger(string name)
@@ -208,13 +205,9 @@ namespace UnityEngine
 
         public bool IsTriggerSet(string name) => triggers.Contains(name);
 
+        // Nothing reads a bool back.
         public void SetBool(string name, bool value)
         {
-            trueBools.Remove(name);
-            if (value)
-            {
-                trueBools.Add(name);
-            }
         }
     }
 

@@ -155,8 +155,6 @@ namespace UnityEngine.Advertisements
         // A blank video is always ready.
         public static bool IsReady() => true;
 
-        public static bool IsReady(string placementId) => true;
-
         // Plays the blank video through and reports it finished.
         public static void Show(string placementId, ShowOptions options)
         {

@@ -16,11 +16,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Sprite()
-        {
-        }
-
-        public Sprite(string name) => this.name = name;
     }
 
     public enum RenderMode
@@ -52,8 +47,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
         public void RemoveAllListeners() => listeners.Clear();
 
         // A listener added or removed while this runs takes effect from the next Invoke.
@@ -78,8 +71,6 @@ namespace UnityEngine.Events
         private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 
         public void RemoveAllListeners() => listeners.Clear();
 
@@ -116,10 +107,8 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // Whether the touch this frame is on a UI element (the host says so: Engine.Touch(overUI)).
-        public bool IsPointerOverGameObject() => Engine.PointerOverUI;
-
-        public bool IsPointerOverGameObject(int pointerId) => Engine.PointerOverUI;
+        // The host's taps are on the game area; its clicks reach the buttons directly.
+        public bool IsPointerOverGameObject(int pointerId) => false;
     }
 }
 
