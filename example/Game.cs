@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,19 +14,13 @@ namespace GakeNekoStart
     {
         public const string Help = "commands: tap | click NAME | type NAME TEXT | send OBJECT METHOD [ARG] | wait SECONDS | quit";
 
-        /// <summary>Registers the scene builders 0, 1 and 2 with the engine.</summary>
-        public static void RegisterScenes()
+        /// <summary>Registers the scenes 0, 1 and 2, loads scene 0 and runs one frame (every Start done).</summary>
+        public Game()
         {
+            Engine.Reset();
             Engine.RegisterScene(0, Scene0.Build);
             Engine.RegisterScene(1, Scene1.Build);
             Engine.RegisterScene(2, Scene2.Build);
-        }
-
-        /// <summary>Registers the scenes, loads scene 0 and runs one frame (every Start done).</summary>
-        public Game(bool resetEngine = true)
-        {
-            if (resetEngine) Engine.Reset();
-            RegisterScenes();
             Engine.LoadScene(0);
             Engine.Step();
         }
@@ -109,7 +102,7 @@ namespace GakeNekoStart
         public string Screen()
         {
             var lines = new List<string>();
-            foreach (var go in Engine.Objects.ToList())
+            foreach (var go in Engine.Objects)
             {
                 if (go == null || !go.activeInHierarchy) continue;
 
@@ -137,7 +130,7 @@ namespace GakeNekoStart
         // The active component T on an object so named (the first made), else null.
         private static T Find<T>(string name) where T : Component
         {
-            foreach (var go in Engine.Objects.ToList())
+            foreach (var go in Engine.Objects)
             {
                 if (go != null && go.activeInHierarchy && go.name == name)
                 {
@@ -150,7 +143,7 @@ namespace GakeNekoStart
 
         private static string Missing(string kind, string name)
         {
-            foreach (var go in Engine.Objects.ToList())
+            foreach (var go in Engine.Objects)
             {
                 if (go != null && go.name == name) return kind + " " + name + " is not shown";
             }
