@@ -58,14 +58,16 @@ namespace GakeNeko
 			
 			// ダイアログを開き終わったかチェック
 			if(time >= 1.0f) {
-				// The action is cleared after firing, so it never runs again on a later frame.
+				// The action is cleared before firing, so it never runs again on a later frame and
+				// may set the next action (Close with its own).
 				state = State.Wait;
 				time = 0.0f;
+                PostAction action = postAction;
+                postAction = null;
                 // 完了後アクション発火
-                if (postAction != null)
+                if (action != null)
                 {
-                    postAction();
-                    postAction = null;
+                    action();
                 }
 			}
 		}
@@ -92,10 +94,11 @@ namespace GakeNeko
 					// ダイアログを非表示にする
 					gameObject.SetActive(false);
 
+                    PostAction action = postAction;
+                    postAction = null;
                     // 完了後アクション発火
-                    if (postAction != null) {
-			            postAction();
-			            postAction = null;
+                    if (action != null) {
+			            action();
 		            }                    		
 			}
 		}

@@ -53,13 +53,14 @@ namespace GakeNeko
             color.a = alpha;
             fadeImage.color = color;
 
-            // The callback is cleared after it runs so it fires only once. A callback that starts
-            // a new fade replaces postAction before the clear, so that new callback is lost.
+            // The callback is cleared before it runs so it fires only once, and a callback that
+            // starts a new fade keeps that fade's callback.
             if( time >= 1.0f ){
                 state = FadeState.Stop;
-                if( postAction != null ){
-                    postAction();
-                    postAction = null;
+                PostAction action = postAction;
+                postAction = null;
+                if( action != null ){
+                    action();
                 }
             }
         }

@@ -35,13 +35,15 @@ namespace GakeNeko
             }
             if(time >= 1.0f)
             {
-                if (postAction != null && state != State.Stop)
-                {
-                    postAction();
-                    // Cleared after running so the action fires only once per fade.
-                    postAction = null;
-                }
+                FadeAction action = state != State.Stop ? postAction : null;
+                // Cleared and stopped before running, so the action fires only once per fade and
+                // may start the next fade.
+                postAction = null;
                 state = State.Stop;
+                if (action != null)
+                {
+                    action();
+                }
             }
         }
         void OnGUI()

@@ -1,8 +1,9 @@
-// The rules the jobs rest on: Singleton managers across scene loads, FadeManager's post action, DialogBase.
+// The rules the jobs rest on: Singleton managers across scene loads, FadeManager's and Fade's post action, DialogBase.
 using System.Linq;
 using Belravio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace GakeNeko.Tests
@@ -28,7 +29,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void FadeManagerRunsItsPostActionOnceAfterASecond()
+        public void FadeManagerAndFadeRunTheirPostActionOnceAfterASecond_ItMayStartTheNextFade()
         {
             var g = new TestGame();
             int runs = 0;
@@ -39,6 +40,19 @@ namespace GakeNeko.Tests
             Assert.Equal(1, runs);
             g.Do("wait 2");
             Assert.Equal(1, runs);
+
+            FadeManager.Instance.FadeOut(() => FadeManager.Instance.FadeIn(() => runs++));
+            g.Do("wait 1.1");
+            Assert.Equal(1, runs);
+            g.Do("wait 1.1");
+            Assert.Equal(2, runs);
+
+            var fade = new GameObject("Fade").AddComponent<Fade>();
+            fade.fadeImage = fade.gameObject.AddComponent<Image>();
+            Engine.Step();
+            fade.StartFade(Fade.FadeState.Out, () => fade.StartFade(Fade.FadeState.In, () => runs++));
+            g.Do("wait 2.2");
+            Assert.Equal((3, 0f), (runs, fade.fadeImage.color.a));
         }
 
         [Fact]
@@ -58,6 +72,12 @@ namespace GakeNeko.Tests
             Assert.False(dialog.gameObject.activeSelf);
             g.Do("wait 1");
             Assert.Equal((1, 1), (opened, closed));
+
+            // An open action may close the dialog with its own action, which may open it again with another.
+            dialog.Show(() => dialog.Close(() => dialog.Show(() => opened++)));
+            g.Do("wait 2");
+            Assert.Equal(2, opened);
+            Assert.Equal(DialogBase.State.Wait, dialog.state);
         }
     }
 }
