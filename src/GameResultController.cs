@@ -149,10 +149,10 @@ namespace GakeNeko
 
 		public void OnFinishedBonusMovie(bool isCompleted)
 		{
-			// Ignores callbacks arriving after the game has left a result state, so coins are not
-			// granted out of place.
-			if ( gameController.gameStatus == GameController.GameStatus.GameComplete ||
-			     gameController.gameStatus == GameController.GameStatus.GameOver )
+			// Ignores a video that was not completed and callbacks arriving after the game has left
+			// a result state, so coins are not granted out of place.
+			if ( isCompleted && ( gameController.gameStatus == GameController.GameStatus.GameComplete ||
+			     gameController.gameStatus == GameController.GameStatus.GameOver ) )
 			{
 				Log.D("on finished bonus movie");
 				

@@ -146,6 +146,14 @@ namespace GakeNeko.Tests
             Assert.DoesNotContain("ResumeButton", screen);
             Assert.Equal(GameController.GameStatus.Home, TestGame.Controller.gameStatus);
             Assert.Equal(1f, Time.timeScale);
+
+            // Home from a pause within a fall's delay: no result comes up over home.
+            g.StartStage();
+            TestGame.WaitFor(() => TestGame.Controller.IsInvoking("SetupGameOver"), 60);
+            g.Do("click PauseButton");
+            g.Do("click HomeButton");
+            Assert.DoesNotContain("ResultText", g.Do("wait 2"));
+            Assert.Equal(GameController.GameStatus.Home, TestGame.Controller.gameStatus);
         }
     }
 }

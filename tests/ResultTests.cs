@@ -113,12 +113,13 @@ namespace GakeNeko.Tests
             Assert.Contains("text BonusText: ありがとにゃん", screen);
             Assert.DoesNotContain("BonusButton", screen);
             Assert.Equal(coins + 100, PreferenceManager.LoadNumOfCoin());
-            // The native Maio video's completion, sent back on a result, is paid too.
+            // The native Maio video sent back on a result: skipped or failed ("0") earns nothing, completed is paid.
+            g.Do("send NativeCallback OnFinishMaio 0");
+            Assert.Equal(coins + 100, TestGame.Coins);
             g.Do("send NativeCallback OnFinishMaio 1");
             Assert.Equal(coins + 200, TestGame.Coins);
         }
 
-        // MovieAdManager and NativeCallback treat a skipped or failed video as "not completed", which earns nothing.
         [Fact]
         public void J11_ReviewDialogOnListedStageAndReviewCompletion()
         {
