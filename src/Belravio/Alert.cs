@@ -28,8 +28,11 @@ namespace Belravio
         /// <param name="toast">trueの時はトースト形式で表示する（Androidのみの機能）</param>
         public static void Show(string title, string message, string closeLabel = "OK", bool toast = false)
         {
-            // This always goes through the Android plugin. No platform check is made, and the iOS
-            // import above is never called.
+            // An iOS device shows the native alert imported above (it has no toast); elsewhere
+            // this goes through the Android plugin.
+            #if UNITY_IPHONE && !UNITY_EDITOR
+            _mgc_showAlert(title, message, closeLabel);
+            #else
             using (var ajc = new AndroidJavaClass (JavaClassName))
             {
                 if (toast)
@@ -42,6 +45,7 @@ namespace Belravio
                     ajc.CallStatic("showAlert", title, message, closeLabel);
                 }
             }
+            #endif
         }
     }
 }

@@ -111,8 +111,12 @@ namespace Belravio
             // A timestamp query string on every request bypasses HTTP caches.
             string timestamp = DateTime.Now.ToString ("yyyyMMddHHmmssff");
 
-            // AndroidJsonURL is used on every platform, and iOSJsonURL is not read here.
-            string url = String.Format ("{0}?{1}", AndroidJsonURL, timestamp);
+            // iOSJsonURL on iOS, AndroidJsonURL on every other platform.
+            string jsonURL = AndroidJsonURL;
+#if UNITY_IPHONE
+            jsonURL = iOSJsonURL;
+#endif
+            string url = String.Format ("{0}?{1}", jsonURL, timestamp);
 
             Log.D ("キャンペーンURL:" + url);
 

@@ -41,10 +41,14 @@ namespace Belravio
             // call throws, and it stays until CompletePost runs.
             CreateCallbackObject (completeAction);
 
+            #if UNITY_IPHONE && !UNITY_EDITOR
+            _mgc_postTwitter(message, url);
+            #else
             using (var ajc = new AndroidJavaClass(JavaClassName))
             {
                 ajc.CallStatic("postTwitter", message, url);
             }
+            #endif
         }
 
         /// <summary>
@@ -54,11 +58,15 @@ namespace Belravio
         {
             CreateCallbackObject (completeAction);
 
+            #if UNITY_IPHONE && !UNITY_EDITOR
+            _mgc_postFacebook(message, url);
+            #else
             using (var ajc = new AndroidJavaClass (JavaClassName))
             {
                 // Only the URL is passed to the Android Facebook call, and the message is dropped.
                 ajc.CallStatic ("postFacebook", url);
             }
+            #endif
         }
 
         private static void CreateCallbackObject(Action<SNSResult> completeAction)
