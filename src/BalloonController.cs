@@ -176,7 +176,8 @@ namespace GakeNeko
         {
             this.time += Time.deltaTime;
 
-            // HideBalloon resets time and isShow itself, so only the show branch resets them here.
+            // HideBalloon resets time, isShow and the duration itself, so only the show branch
+            // resets them here.
             if (this.time >= this.duration)
             {
                 if (this.isShow)
@@ -284,6 +285,7 @@ namespace GakeNeko
             this.RemoveBalloon(forceRemove);
             this.isShow = false;
             this.time = 0.0f;
+            this.SetDurationTime();
         }
 
         // --------------------------------------------------

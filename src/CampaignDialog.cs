@@ -11,7 +11,7 @@ namespace GakeNeko
     /// </summary>
     public class CampaignDialog : DialogBase {
 
-        private const string EntryCodeCharacters = "ABCDEFGHIJKLMNOPQRSTUVQXYZabcdefghijklmnopqrstuvwxyz0123456789";
+        private const string EntryCodeCharacters = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
         private const int EntryCodeLength = 5;
         public UnityEngine.UI.Text campaignText;
         public GameObject entryButton;

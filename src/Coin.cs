@@ -28,10 +28,10 @@ namespace GakeNeko {
         }
 
         /// <summary>
-        /// Any collider entering counts. isEntered is not checked, so a second entry before
-        /// destruction adds another coin.
+        /// Any collider entering counts, once: a second entry before destruction adds nothing.
         /// </summary>
         void OnTriggerEnter(Collider other) {
+            if(isEntered) return;
             ShowEffect();
             CoinManager.Instance.AddStageCoins(1);
             Animator animator = gameObject.GetComponent<Animator>();

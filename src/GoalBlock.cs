@@ -5,7 +5,7 @@ namespace GakeNeko
 	public class GoalBlock : BaseBlock
 	{
 		// プロパティ
-		private const string colorHexString = "FFFFFFFF";
+		private const string colorHexString = "#FFFFFFFF";
 		public GameObject effect;
 		
 		// Unityコールバック

@@ -301,15 +301,16 @@ namespace UnityEngine
 
     public static class ColorUtility
     {
-        // Hex forms RGB, RGBA, RRGGBB, RRGGBBAA, with or without a leading '#'.
+        // Hex forms #RGB, #RGBA, #RRGGBB, #RRGGBBAA; as in the engine, a string without the leading '#' is
+        // a colour name, and no caller uses those.
         public static bool TryParseHtmlString(string htmlString, out Color color)
         {
             color = new Color();
-            if (string.IsNullOrEmpty(htmlString))
+            if (string.IsNullOrEmpty(htmlString) || !htmlString.StartsWith("#"))
             {
                 return false;
             }
-            string hex = htmlString.StartsWith("#") ? htmlString.Substring(1) : htmlString;
+            string hex = htmlString.Substring(1);
             foreach (char c in hex)
             {
                 if (!Uri.IsHexDigit(c))
