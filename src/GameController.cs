@@ -79,9 +79,8 @@ namespace GakeNeko{
     public void OnHome() {
       
       gameStatus = GameStatus.Home;
-      // A fall or goal still in its delay (home from the pause menu) shows no result over home.
-      CancelInvoke("SetupGameComplete");
-      CancelInvoke("SetupGameOver");
+      // A game BGM start, fall or goal still in its delay (home from the pause menu) fires no more.
+      CancelInvoke();
       homeController.SetupHome();
       // Unpauses first so Time.timeScale is back to 1 before the player and camera are reset.
       OnChangePause(false);

@@ -147,6 +147,12 @@ namespace GakeNeko.Tests
             Assert.Equal(GameController.GameStatus.Home, TestGame.Controller.gameStatus);
             Assert.Equal(1f, Time.timeScale);
 
+            // Home from a pause within the start's BGM delay: the home BGM stays.
+            g.Do("click StartButton");
+            g.Do("click PauseButton");
+            g.Do("click HomeButton");
+            Assert.DoesNotContain("sound BGM: gameBGM", g.Do("wait 1"));
+
             // Home from a pause within a fall's delay: no result comes up over home.
             g.StartStage();
             TestGame.WaitFor(() => TestGame.Controller.IsInvoking("SetupGameOver"), 60);
