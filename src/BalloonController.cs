@@ -184,7 +184,6 @@ namespace GakeNeko
                 {
                     // バルーンを消す
                     this.HideBalloon(false);
-                    this.SetDurationTime();
                 }
                 else
                 {
