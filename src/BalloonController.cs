@@ -247,10 +247,10 @@ namespace GakeNeko
                 balloon.transform.localScale = new Vector3(1, 1, 1);
                 balloon.transform.localPosition = Vector3.zero;
 
-                RectTransform rectTranform = balloon.GetComponent<RectTransform>();
+                RectTransform rectTransform = balloon.GetComponent<RectTransform>();
                 // The world position is reset before the local offset is applied, so only the
                 // scaled Y offset decides the final spot.
-                rectTranform.position = Vector3.zero;
+                rectTransform.position = Vector3.zero;
 
                 float y = 0.0f;
                 if (type == TypeText)
@@ -261,7 +261,7 @@ namespace GakeNeko
                 {
                     y = scale * ButtonBalloonPositionY;
                 }
-                rectTranform.localPosition = new Vector3(0.0f, y, 0.0f);
+                rectTransform.localPosition = new Vector3(0.0f, y, 0.0f);
 
                 // The native ad plays this sound itself once its ad has loaded, so it is played
                 // here only for the other types.

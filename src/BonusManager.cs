@@ -9,7 +9,7 @@ namespace GakeNeko
     {
         public CampaignDialog campaignDialog;
         private int numOfResultScene;
-        private int numOfGameComplereScene;
+        private int numOfGameCompleteScene;
         private DateTime lastBonusDateTime;
         private DateTime nextBonusDateTime;
         GameResultController gameResultController;
@@ -30,22 +30,22 @@ namespace GakeNeko
         protected override void Setup()
         {
             numOfResultScene = 0;
-            numOfGameComplereScene = 0;
+            numOfGameCompleteScene = 0;
             lastBonusDateTime = PreferenceManager.LoadBonusDateTime();
         }
         public void SetupGameOverBonusUI(NextDailyBonusTimeText bonusMessage, BonusButton bonusButton, Sprite[] bonusButtonImages)
         {
             gameResultController = null;
             numOfResultScene += 1;
-            BonusType type = DesideGameOverBonusType();
+            BonusType type = DecideGameOverBonusType();
             SetupUI(type, bonusMessage, bonusButton, bonusButtonImages);
         }
         public void SetupGameCompleteBonusUI(GameResultController controller, int stageNo, NextDailyBonusTimeText bonusMessage, BonusButton bonusButton, Sprite[] bonusButtonImages)
         {
             gameResultController = controller;
             numOfResultScene += 1;
-            numOfGameComplereScene += 1;
-            BonusType type = DesideGameCompleteBonusType(stageNo);
+            numOfGameCompleteScene += 1;
+            BonusType type = DecideGameCompleteBonusType(stageNo);
             SetupUI(type, bonusMessage, bonusButton, bonusButtonImages);
         }
 
@@ -53,7 +53,7 @@ namespace GakeNeko
         /// Priority order after a game over: roulette prize, then daily coins, then video ad; the
         /// first that qualifies wins.
         /// </summary>
-        private BonusType DesideGameOverBonusType()
+        private BonusType DecideGameOverBonusType()
         {
             if(CanGetPrize())
             {
@@ -106,7 +106,7 @@ namespace GakeNeko
         /// Same priority as a game over, except a campaign stage during a running campaign beats
         /// everything. Review is never chosen here, so SetupReviewUI is not reached.
         /// </summary>
-        private BonusType DesideGameCompleteBonusType(int stageNo)
+        private BonusType DecideGameCompleteBonusType(int stageNo)
         {
             if(CanEnterCampaign(stageNo))
             {
@@ -249,7 +249,7 @@ namespace GakeNeko
                 return false;
             }
             // True on every eighth completed stage counted since launch, e.g. the 8th and 16th.
-            return (numOfGameComplereScene % 8) == 0;
+            return (numOfGameCompleteScene % 8) == 0;
         }
         private void SetupReviewUI(NextDailyBonusTimeText bonusText, BonusButton bonusButton)
         {

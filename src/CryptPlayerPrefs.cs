@@ -61,7 +61,7 @@ namespace GakeNeko
         /// </summary>
         /// <param name="key">key</param>
         /// <param name="bytes">value本体</param>
-        private static void SaveEnctyptBytes(string key, byte[] bytes)
+        private static void SaveEncryptBytes(string key, byte[] bytes)
         {
             // The key is encrypted as well, so the PlayerPrefs entry name is the Base64 of the
             // encrypted key, not the key itself.
@@ -73,7 +73,7 @@ namespace GakeNeko
         /// </summary>
         /// <param name="key">key</param>
         /// <returns>PlayerPrefsから取得された暗号化されたBase64文字列</returns>
-        private static string GetEnctyptString(string key)
+        private static string GetEncryptString(string key)
         {
             // PlayerPrefs.GetString returns an empty string for a missing key, and the getters
             // below use that as "not saved".
@@ -88,7 +88,7 @@ namespace GakeNeko
         public static void SetString(string key, string value)
         {
             byte[] textBytes = Encoding.UTF8.GetBytes(value);
-            SaveEnctyptBytes(key, textBytes);
+            SaveEncryptBytes(key, textBytes);
         }
 
         /// <summary>
@@ -98,10 +98,10 @@ namespace GakeNeko
         /// <returns>value本体</returns>
         public static string GetString(string key)
         {
-            string enctyptString = GetEnctyptString(key);
+            string encryptString = GetEncryptString(key);
 
             // 保存していなかった場合は何もしない
-            if (enctyptString == string.Empty)
+            if (encryptString == string.Empty)
             {
                 // A missing key and a saved empty string are not told apart here, because an empty
                 // saved value still encrypts to non-empty text.
@@ -109,7 +109,7 @@ namespace GakeNeko
             }
 
             // 暗号化されたBase64文字列を復号して文字列を生成
-            byte[] textBytes = MakeDecryptBytes(enctyptString);
+            byte[] textBytes = MakeDecryptBytes(encryptString);
 
             // Trailing padding bytes, if any, are not trimmed here, unlike the shared version that
             // uses TrimEnd('\0').
@@ -124,7 +124,7 @@ namespace GakeNeko
         public static void SetInt(string key, int value)
         {
             byte[] intBytes = BitConverter.GetBytes(value);
-            SaveEnctyptBytes(key, intBytes);
+            SaveEncryptBytes(key, intBytes);
         }
 
         /// <summary>
@@ -134,17 +134,17 @@ namespace GakeNeko
         /// <returns>value本体</returns>
         public static int GetInt(string key)
         {
-            string enctyptString = GetEnctyptString(key);
+            string encryptString = GetEncryptString(key);
 
             // 保存していなかった場合は何もしない
-            if (enctyptString == string.Empty)
+            if (encryptString == string.Empty)
             {
                 // Missing key reads as 0, the same as a stored 0.
                 return 0;
             }
 
             // 暗号化されたBase64文字列を復号してintに変換
-            byte[] intBytes = MakeDecryptBytes(enctyptString);
+            byte[] intBytes = MakeDecryptBytes(encryptString);
 
             // Reads the first 4 bytes in machine byte order, so the value only round-trips on
             // devices with the same endianness as the writer.
@@ -159,7 +159,7 @@ namespace GakeNeko
         public static void SetBool(string key, bool value)
         {
             byte[] boolBytes = BitConverter.GetBytes(value);
-            SaveEnctyptBytes(key, boolBytes);
+            SaveEncryptBytes(key, boolBytes);
         }
 
         /// <summary>
@@ -169,16 +169,16 @@ namespace GakeNeko
         /// <returns>value本体</returns>
         public static bool GetBool(string key)
         {
-            string enctyptString = GetEnctyptString(key);
+            string encryptString = GetEncryptString(key);
 
             // 保存していなかった場合は何もしない
-            if (enctyptString == string.Empty)
+            if (encryptString == string.Empty)
             {
                 return false;
             }
 
             // 暗号化されたBase64文字列を復号してboolに変換
-            byte[] boolBytes = MakeDecryptBytes(enctyptString);
+            byte[] boolBytes = MakeDecryptBytes(encryptString);
 
             // BitConverter.GetBytes(bool) writes one byte, and this reads only the first byte of
             // the decrypted buffer.
@@ -196,7 +196,7 @@ namespace GakeNeko
             // stores an encrypted empty payload.
             byte[] arrayBytes = new byte[values.Length * sizeof(int)];
             Buffer.BlockCopy(values, 0, arrayBytes, 0, arrayBytes.Length);
-            SaveEnctyptBytes(key, arrayBytes);
+            SaveEncryptBytes(key, arrayBytes);
         }
 
         /// <summary>
@@ -206,17 +206,17 @@ namespace GakeNeko
         /// <returns>value本体</returns>
         public static int[] GetIntArray(string key)
         {
-            string enctyptString = GetEnctyptString(key);
+            string encryptString = GetEncryptString(key);
 
             // 保存していなかった場合は何もしない
-            if (enctyptString == string.Empty)
+            if (encryptString == string.Empty)
             {
                 // Missing key gives a zero-length array, never null.
                 return new int[0];
             }
 
             // 暗号化されたBase64文字列を復号してintの配列に変換
-            byte[] arrayBytes = MakeDecryptBytes(enctyptString);
+            byte[] arrayBytes = MakeDecryptBytes(encryptString);
 
             // 復号したByte配列をintに直したものを配列に格納
             int arrayLen = arrayBytes.Length / sizeof(int);

@@ -193,7 +193,7 @@ namespace GakeNeko{
 
       gameStatus = GameStatus.GameComplete;
       StageManager.Instance.gameResultState = StageManager.GameResultState.GameComplete;
-      StageManager.Instance.CleareStage();
+      StageManager.Instance.ClearStage();
 
       ShowStageNo(false);
       ShowPauseButton(false);

@@ -32,13 +32,13 @@ namespace GakeNeko
             {
                 result = true;
             }
-            PreferenceManager.saveInterstitalAdCount(count);
+            PreferenceManager.saveInterstitialAdCount(count);
             return result;
         }
         private void ShowAd()
         {
             NativePlugin.ShowInterstitialAd();
-            PreferenceManager.saveInterstitalAdCount(0);
+            PreferenceManager.saveInterstitialAdCount(0);
         }
         public void CancelShow()
         {

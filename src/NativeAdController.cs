@@ -36,8 +36,8 @@ namespace GakeNeko
             this.nativeAdInstance.transform.SetParent(this.transform, false);
             this.nativeAdInstance.transform.localScale = new Vector3(1, 1, 1);
             this.nativeAdInstance.transform.localPosition = Vector3.zero;
-            RectTransform rectTranform = this.nativeAdInstance.GetComponent<RectTransform>();
-            rectTranform.localPosition = new Vector3(0.0f, 280.0f, 0.0f);
+            RectTransform rectTransform = this.nativeAdInstance.GetComponent<RectTransform>();
+            rectTransform.localPosition = new Vector3(0.0f, 280.0f, 0.0f);
 
             this.nendAdNative = this.GetComponent<NendAdNative>();
             // Turns off the ad SDK's log output.
@@ -108,8 +108,8 @@ namespace GakeNeko
             // Nendから広告を読み込む
             this.nendAdNative.LoadAd();
 
-            RectTransform rectTranform = this.nativeAdInstance.GetComponent<RectTransform>();
-            rectTranform.localPosition = new Vector3(0.0f, posY, 0.0f);
+            RectTransform rectTransform = this.nativeAdInstance.GetComponent<RectTransform>();
+            rectTransform.localPosition = new Vector3(0.0f, posY, 0.0f);
         }
 
         // --------------------------------------------------

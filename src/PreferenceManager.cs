@@ -52,7 +52,7 @@ namespace GakeNeko
 			return CryptPlayerPrefs.GetInt(InterstitialAdIntervalKey);
 		}
 
-		public static void saveInterstitalAdCount(int count)
+		public static void saveInterstitialAdCount(int count)
 		{
 			CryptPlayerPrefs.SetInt(InterstitialAdCountKey, count);
 		}

@@ -161,7 +161,7 @@ namespace GakeNeko
 		}
 
         /* 選択しているステージのステージ情報を設定し、次のステージのステージ情報を更新 */
-		public void CleareStage()
+		public void ClearStage()
 		{
 			SetStageState(currentStageNo, StageCleared);
 
