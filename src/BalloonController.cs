@@ -327,8 +327,7 @@ namespace GakeNeko
             int sum = 0;
             // Fallback is TypeText; the loop always finds a type while the sum is positive, and
             // NativeAd, MyApp and Text are always in the list.
-            const int Default = 5;
-            int type = Default;
+            int type = TypeText;
             for (int i = 0; i < typeWeights.Count; i++)
             {
                 sum += typeWeights[i];

@@ -132,8 +132,8 @@ namespace GakeNeko
             // 999 is the cap that MergeStageCoins clamps to, and 250 is the roulette cost also
             // used by CanGetPrize and SetNextPrizeMessage.
             bool allUnlock = Belravio.Singleton<CharacterManager>.Instance.IsUnlockAll();
-            bool maxCoin = (Belravio.Singleton<CoinManager>.Instance.GetNowCoin() == 999);
-            bool enoughCoin = (Belravio.Singleton<CoinManager>.Instance.GetNowCoin() >= 250);
+            bool maxCoin = (Belravio.Singleton<CoinManager>.Instance.GetNowCoin() == GameConstants.MaxCoin);
+            bool enoughCoin = (Belravio.Singleton<CoinManager>.Instance.GetNowCoin() >= RouletteController.PrizeCoin);
             if(allUnlock)
             {
                 if (maxCoin)                // すべてアンロック, 最大コイン, 報酬はもうない
@@ -180,7 +180,7 @@ namespace GakeNeko
         {
             // Only reached when the balance is below 250, so diff is positive, e.g. 180 coins
             // gives 70.
-            int diff = 250 - Belravio.Singleton<CoinManager>.Instance.GetNowCoin();
+            int diff = RouletteController.PrizeCoin - Belravio.Singleton<CoinManager>.Instance.GetNowCoin();
             string message = string.Format(GakeNekoConstants.BonusNoneMessages[0], diff);
             bonusText.Setup(message, false);
         }
@@ -352,7 +352,7 @@ namespace GakeNeko
         /// </summary>
         private bool CanGetPrize()
         {
-            return (Belravio.Singleton<CoinManager>.Instance.GetNowCoin() >= 250) && !Belravio.Singleton<CharacterManager>.Instance.IsUnlockAll();
+            return (Belravio.Singleton<CoinManager>.Instance.GetNowCoin() >= RouletteController.PrizeCoin) && !Belravio.Singleton<CharacterManager>.Instance.IsUnlockAll();
         }
         private void SetupPrizeUI(NextDailyBonusTimeText bonusText, BonusButton bonusButton)
         {

@@ -42,7 +42,7 @@ namespace GakeNeko
             numOfCoins += numOfStageCoins;
             // The balance is held between 0 and 999 before saving, e.g. 950 plus 100 is saved as
             // 999.
-            numOfCoins = Mathf.Clamp(numOfCoins, 0, 999);
+            numOfCoins = Mathf.Clamp(numOfCoins, 0, GameConstants.MaxCoin);
             PreferenceManager.SaveNumOfCoin(numOfCoins);
             ResetStageCoins();
         }

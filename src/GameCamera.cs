@@ -232,7 +232,7 @@ namespace GakeNeko
             Vector3 pos = transform.position;
             // x alternates by ±0.1 in each 0.1 s step, six steps in all, then the camera stops
             // with a speed of 0.5.
-            if(time < ShakeDistance) {
+            if(time < 0.1f) {
                 pos.x += ShakeDistance;
             } else if(time < 0.2f) {
                 pos.x -= ShakeDistance;

@@ -76,7 +76,7 @@ namespace GakeNeko{
 
       // An empty field falls back to 2.6, the same value as Player.defaultPlayerJumpSpeed.
       if (inputField.text.Length == 0) {
-        inputField.text = "" + 2.6f;
+        inputField.text = "" + GameConstants.DefaultJumpSpeed;
       }
 
       // float.Parse throws on text that is not a number, so such input leaves the speed unchanged.

@@ -71,7 +71,7 @@ namespace GakeNeko
         public void UnlockAchievementFirstStage()
         {
             var state = Belravio.Singleton<StageManager>.Instance.GetStageState(1);
-            if(state == 2)
+            if(state == StageManager.StageCleared)
             {
                 UnlockAchievement(AchievementConstants.Clear1StageID);
             }

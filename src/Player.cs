@@ -26,7 +26,7 @@ namespace GakeNeko{
     private static readonly Vector3 RightDir = new Vector3(0f, 0f, 1f);
     private static readonly Vector3 LeftDir = new Vector3(1f, 0f, 0f);
 
-    public float defaultPlayerJumpSpeed = 2.6f;
+    public float defaultPlayerJumpSpeed = GameConstants.DefaultJumpSpeed;
 
     private static readonly Vector3 HomePosition = new Vector3(0f, 3.5f, -1f);
     private static readonly Vector3 StartPosition = new Vector3(0f, 0.5f, 0f);

@@ -63,14 +63,14 @@ namespace GakeNeko{
 
     public void SetSpeedFaster() {
 
-      jumpSpeed += 0.5f;
+      jumpSpeed += GameConstants.JumpFasterValue;
     }
 
     public void SetSpeedSlowly() {
 
-      jumpSpeed += -0.5f;
+      jumpSpeed += GameConstants.JumpSlowlyValue;
       // Slowing down never goes below 1, while speeding up has no upper bound.
-      jumpSpeed = Mathf.Max(jumpSpeed, 1f);
+      jumpSpeed = Mathf.Max(jumpSpeed, GameConstants.MinJumpSpeed);
   }
 
     public void FirstStep(Transform transform) {

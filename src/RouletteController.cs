@@ -10,7 +10,7 @@ namespace GakeNeko
     public class RouletteController : MonoBehaviour
     {
         // ルーレット1回のコイン
-        private const int PrizeCoin = 250;
+        public const int PrizeCoin = 250;
         // 箱の間隔（シーンでもこの間隔で並べる）
         public const float BoxInterval = 2.5f;
         // 箱の流れる速さ（1秒あたり）

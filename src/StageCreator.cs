@@ -195,7 +195,7 @@ namespace GakeNeko
 			foreach (int blockType in blocks)
 			{
 				// Type 0 is a gap; the position still advances so later blocks keep their column.
-				if ( blockType != 0 )
+				if ( blockType != BlockType.None )
 				{
 					// On odd rows only the first four slots can hold blocks; even rows use all
 					// slots.
@@ -204,13 +204,13 @@ namespace GakeNeko
 						GameObject block = MakeBlock(blockType, position);
 						block.transform.parent = rowBlock.transform;
 
-						if ( blockType == 6 )
+						if ( blockType == BlockType.DoubleJumpBlock )
 						{
 							// 特殊ブロック：2段ジャンプ
 							GameObject obj = MakeDoubleJumpObject(position);
 							obj.transform.parent = block.transform;
 						}
-						else if ( blockType == 7 )
+						else if ( blockType == BlockType.TripleJumpBlock )
 						{
 							// 特殊ブロック：3段ジャンプ
 							GameObject obj = MakeTripleJumpObject(position);
@@ -256,7 +256,7 @@ namespace GakeNeko
 			obj.transform.position = position;
 
 			// Only types 1, 6 and 7 take the stage colour; the others keep their prefab material.
-			if ( blockType == 1 || blockType == 6 || blockType == 7 )
+			if ( blockType == BlockType.NormalBlock || blockType == BlockType.DoubleJumpBlock || blockType == BlockType.TripleJumpBlock )
 			{
 				MeshRenderer renderer = obj.GetComponent<MeshRenderer>();
 				renderer.material = GetNormalBlockMaterial();
