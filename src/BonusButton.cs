@@ -17,7 +17,7 @@ namespace GakeNeko
 
 		private void CreateBonusEffect()
 		{
-			GameObject obj = Instantiate(bonusEffect) as GameObject;
+			GameObject obj = Instantiate(bonusEffect);
 			obj.transform.SetParent(transform, false);
 			// The later localPosition assignment is what finally centres the effect on the button.
 			obj.transform.position = Vector3.zero;

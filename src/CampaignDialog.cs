@@ -100,9 +100,7 @@ namespace GakeNeko
         {
             var code = CreateRandomString(EntryCodeCharacters, EntryCodeLength);
 
-            string device = string.Empty;
-
-            device = "Android";
+            string device = "Android";
 
             return code + '_' + device;
         }

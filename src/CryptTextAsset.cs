@@ -24,10 +24,10 @@ namespace GakeNeko
         {
             // Resources.Load returns null if the asset is missing or is not a TextAsset, and the
             // next line then throws.
-            TextAsset textAsset = (Resources.Load(textAssetName) as TextAsset);
-            byte[] length = Belravio.AesCryptography.Decrypt(textAsset.bytes, CryptKey, CryptIV);
+            TextAsset textAsset = Resources.Load(textAssetName) as TextAsset;
+            byte[] bytes = Belravio.AesCryptography.Decrypt(textAsset.bytes, CryptKey, CryptIV);
             // Trims trailing '\0' characters from the decoded text.
-            return Encoding.UTF8.GetString(length).TrimEnd(new char[1]);
+            return Encoding.UTF8.GetString(bytes).TrimEnd('\0');
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace GakeNeko
         public static void EncryptTextAsset(string textAssetName)
         {
             // 元ファイル
-            string masterPath = (Application.dataPath + "/Resources/" + textAssetName);
+            string masterPath = Application.dataPath + "/Resources/" + textAssetName;
 
             // Load
             string text = string.Empty;
@@ -54,7 +54,7 @@ namespace GakeNeko
                 string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(textAssetName);
                 // The output always gets a .bytes extension, and the Encrypt folder must already
                 // exist or WriteAllBytes throws.
-                string outputPath = (Application.dataPath + "/Resources/Encrypt/" + fileNameWithoutExtension + ".bytes");
+                string outputPath = Application.dataPath + "/Resources/Encrypt/" + fileNameWithoutExtension + ".bytes";
 
                 File.WriteAllBytes(outputPath, bytes);
             }

@@ -250,7 +250,7 @@ namespace GakeNeko
 		
 		private void ShowReviewDialog()
 		{
-			ReviewDialog dialog = Instantiate(reviewDialog) as ReviewDialog;
+			ReviewDialog dialog = Instantiate(reviewDialog);
 			dialog.transform.SetParent(resultCanvas.transform, false);
 			dialog.transform.localPosition = Vector3.zero;
 			dialog.Show(this);

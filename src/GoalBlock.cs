@@ -13,7 +13,6 @@ namespace GakeNeko
 		{
 			// 色
 			Color color;
-			color = new Color();
 			if (ColorUtility.TryParseHtmlString(colorHexString, out color))
 				GetComponent<MeshRenderer>().material.color = color;
 		}

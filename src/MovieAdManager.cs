@@ -184,13 +184,9 @@ namespace GakeNeko
 
         private void SetupAdColony()
         {
-            string app_version = string.Empty;
-            string app_id = string.Empty;
-            string zone_id = string.Empty;
-
-            app_version = string.Format("version:{0},store:google", "1.0.0");
-            app_id = "ADCOLONY_APP_ID";
-            zone_id = "ADCOLONY_ZONE_ID";
+            string app_version = string.Format("version:{0},store:google", "1.0.0");
+            string app_id = "ADCOLONY_APP_ID";
+            string zone_id = "ADCOLONY_ZONE_ID";
 
             // The callback is assigned before Configure so a finish event is not raised before a
             // handler exists.
@@ -200,8 +196,7 @@ namespace GakeNeko
 
         private bool CanShowAdColony()
         {
-            string zone_id = string.Empty;
-            zone_id = "ADCOLONY_ZONE_ID";
+            string zone_id = "ADCOLONY_ZONE_ID";
 
             return AdColony.IsVideoAvailable( zone_id );
         }
@@ -210,8 +205,7 @@ namespace GakeNeko
         {
             if(CanShowAdColony())
             {
-                string zone_id = string.Empty;
-                zone_id = "ADCOLONY_ZONE_ID";
+                string zone_id = "ADCOLONY_ZONE_ID";
 
                 AdColony.ShowVideoAd( zone_id );
             }

@@ -32,7 +32,7 @@ namespace GakeNeko
         void Awake()
         {
             // One ad view per controller, created up front so Show and Hide can reuse it.
-            this.nativeAdInstance = (GameObject)Instantiate(this.nativeAd);
+            this.nativeAdInstance = Instantiate(this.nativeAd);
             this.nativeAdInstance.transform.SetParent(this.transform, false);
             this.nativeAdInstance.transform.localScale = new Vector3(1, 1, 1);
             this.nativeAdInstance.transform.localPosition = Vector3.zero;

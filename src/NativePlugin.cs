@@ -102,10 +102,10 @@ namespace GakeNeko
             int screenHeight = Screen.height;
             Log.D("w:"+screenWidth+" h:"+screenHeight);
 
-            float ratio = (float)Screen.width / baseWidth;
+            float ratio = Screen.width / baseWidth;
             float uiAreaWidth = uiAreaRect.width * ratio;
             float uiAreaHeight = uiAreaRect.height * ratio;
-            float adAreaHeight = (float)Screen.height - (float)uiAreaHeight;
+            float adAreaHeight = Screen.height - uiAreaHeight;
 
             float adLayoutLeft = (uiAreaWidth - 300.0f) / 2.0f;
             float adLayoutTop = (adAreaHeight - 250.0f * Screen.dpi) / 2.0f;

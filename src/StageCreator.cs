@@ -165,7 +165,7 @@ namespace GakeNeko
 		// ホーム台の生成＋配置
 		private void CreateHomeGround()
 		{
-			GameObject home = Instantiate(homeGround) as GameObject;
+			GameObject home = Instantiate(homeGround);
 			home.transform.parent = rootTransform;
 			home.name = "HomeGround";
 
@@ -252,7 +252,7 @@ namespace GakeNeko
 		{
 			// blockType indexes blockInstances directly, so every type in stage data must be below
 			// its length.
-			GameObject obj = Instantiate( blockInstances[blockType] ) as GameObject;
+			GameObject obj = Instantiate( blockInstances[blockType] );
 			obj.transform.position = position;
 
 			// Only types 1, 6 and 7 take the stage colour; the others keep their prefab material.
@@ -267,7 +267,7 @@ namespace GakeNeko
 		// 2段ジャンプブロックを設置
 		private GameObject MakeDoubleJumpObject(Vector3 position)
 		{
-			GameObject obj = Instantiate(jumpDoubleObject) as GameObject;
+			GameObject obj = Instantiate(jumpDoubleObject);
 
 			// Lifts the double jump marker 0.6 above the block; the triple marker gets no offset.
 			position.y += 0.6f;
@@ -278,7 +278,7 @@ namespace GakeNeko
 
 		private GameObject MakeTripleJumpObject(Vector3 position)
 		{
-			GameObject obj = Instantiate(jumpTripleObject) as GameObject;
+			GameObject obj = Instantiate(jumpTripleObject);
 			obj.transform.position = position;
 			return obj;
 		}

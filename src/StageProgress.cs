@@ -46,7 +46,7 @@ namespace GakeNeko
 		private float GetStepProgress()
 		{
 			// A total of 0 yields NaN or infinity, so Setup needs a positive total.
-			return (float)currentStep / (float)totalStep;
+			return (float)currentStep / totalStep;
 		}
 
 		private void Update()
