@@ -118,8 +118,8 @@ namespace GakeNeko
             // velocity restarts at zero every frame, so SmoothDamp acts as a plain per-frame ease
             // toward the target.
             Vector3 velocity = Vector3.zero;
-			float time = Time.deltaTime * 10.0f;
-            Vector3 followPosition = Vector3.SmoothDamp(transform.position, toPosition, ref velocity, time);
+			float smoothTime = Time.deltaTime * 10.0f;
+            Vector3 followPosition = Vector3.SmoothDamp(transform.position, toPosition, ref velocity, smoothTime);
 			// A constant drift along the diagonal is added on top of the follow.
 			Vector3 move = moveDir * moveSpeed * Time.deltaTime;
 			transform.position = followPosition + move;

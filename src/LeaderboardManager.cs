@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;
-using GameSocialPlatform = UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform;
 using UnityEngine.SocialPlatforms.GameCenter;
 
 namespace GakeNeko
@@ -14,7 +13,7 @@ namespace GakeNeko
         }
         private void LogInGameCenter()
         {
-            GameSocialPlatform.ShowDefaultAchievementCompletionBanner(true);
+            GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
             Social.localUser.Authenticate(OnAuthenticated);
         }
         public static void OnAuthenticated(bool result)

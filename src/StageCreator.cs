@@ -127,9 +127,9 @@ namespace GakeNeko
 
 			// Reveals up to ten rows ahead of currentRow, capped at the row count; at currentRow 9
 			// with 40 rows, rows up to 19 are shown.
-			int length2 = currentRow + NumOfAddRow;
-			length2 = Mathf.Min(length2, stageData.rows.Count);
-			for ( int i=numberOfCreatedRow+1 ; i<length2 ; ++i )
+			int endRow = currentRow + NumOfAddRow;
+			endRow = Mathf.Min(endRow, stageData.rows.Count);
+			for ( int i=numberOfCreatedRow+1 ; i<endRow ; ++i )
 			{
 				RowBlock row = rows[i];
 				row.gameObject.SetActive(true);
