@@ -79,7 +79,7 @@ namespace GakeNeko{
     public void OnHome() {
       
       gameStatus = GameStatus.Home;
-      // A game BGM start, fall or goal still in its delay (home from the pause menu) fires no more.
+      // Cancels a game BGM start, fall or goal still waiting on its delay (home from the pause menu).
       CancelInvoke();
       homeController.SetupHome();
       // Unpauses first so Time.timeScale is back to 1 before the player and camera are reset.

@@ -1,4 +1,4 @@
-// J20: the saved values' and the stage assets' own AES format, through Belravio.CryptPlayerPrefs and CryptTextAsset.
+// The saved values' and the stage assets' own AES format, through Belravio.CryptPlayerPrefs and CryptTextAsset.
 using System.IO;
 using System.Linq;
 using GakeNeko;

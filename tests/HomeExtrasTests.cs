@@ -1,4 +1,4 @@
-// J15 home balloons, J16 campaign, J17 dev tools: through the start program's scene 0 and commands.
+// Home balloons, the campaign and the dev tools: through the start program's scene 0 and commands.
 using System;
 using System.Globalization;
 using System.IO;
@@ -81,7 +81,7 @@ namespace GakeNeko.Tests
             g.Do("wait 0.1");
             Assert.NotNull(GameObject.Find("NativeAdView(Clone)"));   // shown once loaded
 
-            // The campaign dialog gets the campaign's text (mended: Show(false)); no entry at home.
+            // The campaign dialog gets the campaign's text; no entry at home.
             WaitScreen(g, s => s.Contains("text BalloonMessage: ギフト券ゲットにゃ"));
             g.Do("click Balloon");
             string dialog = g.Do("wait 1");
@@ -160,7 +160,7 @@ namespace GakeNeko.Tests
             string screen = g.Do("click DownloadStageButton") + g.Do("wait 0.5");
             Assert.Contains("> device: jp.co.belravio.alert.AlertPlugin.showAlert(ステージデータ, ロード完了, OK)", screen);
             Assert.True(File.Exists(Path.Combine(g.Save, "dev-stagestage_001.json")));
-            Assert.Equal(5, TestGame.Controller.stageCreator.GetMaxRow());   // mended: CreateStage reads LoadStageData
+            Assert.Equal(5, TestGame.Controller.stageCreator.GetMaxRow());   // the downloaded copy, not the asset
             g.StartStage();
             TestGame.WaitFor(() => TestGame.Controller.gameStatus != Status.Playing, 30);
             Assert.Equal(Status.GameComplete, TestGame.Controller.gameStatus);   // straight, no turn

@@ -1,4 +1,4 @@
-// J1–J4 and J8: first launch, the home screen, stage select, sound, pause — through the start's commands.
+// First launch, the home screen, stage select, sound, pause — through the start's commands.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -21,7 +21,7 @@ namespace GakeNeko.Tests
         static int[] States(int count) => Enumerable.Range(1, count).Select(StageManager.Instance.GetStageState).ToArray();
 
         [Fact]
-        public void J1_FirstLaunchGivesCoinsSoundAndThreeStages_ProgressSurvivesRestart()
+        public void FirstLaunchGivesCoinsSoundAndThreeStages_ProgressSurvivesRestart()
         {
             var g = new TestGame();
             Assert.Contains("> log: first time start up", g.Do("wait 0"));
@@ -42,7 +42,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J2_HomeShowsStageAndClearedCount_LabelFades_TapToStartBlinks_AchievementsEachVisit()
+        public void HomeShowsStageAndClearedCount_LabelFades_TapToStartBlinks_AchievementsEachVisit()
         {
             var g = new TestGame();
             string screen = g.Do("wait 0");
@@ -79,7 +79,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J3_PrevNextBoundedByOpenStages_FieldClampsAndEmptyKeepsStage()
+        public void PrevNextBoundedByOpenStages_FieldClampsAndEmptyKeepsStage()
         {
             var g = new TestGame();
             Assert.Contains("button PrevButton [off]", g.Do("wait 0"));
@@ -91,7 +91,7 @@ namespace GakeNeko.Tests
             Assert.Contains("button NextButton [off]", screen);
             g.Do("click PrevButton");
 
-            // Empty: keeps stage 2 (it used to put "2.6" in and throw).
+            // Empty: keeps stage 2.
             screen = g.Do("type StageNoInput");
             Assert.Contains("input StageNoInput: 2", screen);
             Assert.Equal(2, StageManager.Instance.currentStageNo);
@@ -106,7 +106,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J4_SoundButtonMutesBothVolumes_KeptOverRestart_AndTurnsBackOn()
+        public void SoundButtonMutesBothVolumes_KeptOverRestart_AndTurnsBackOn()
         {
             var g = new TestGame();
             Assert.Contains("> sound SE: commonButtonSE (volume 0)", g.Do("click SoundButton"));
@@ -121,7 +121,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J8_PauseStopsTheCat_ResumeMovesIt_HomeFromPause()
+        public void PauseStopsTheCat_ResumeMovesIt_HomeFromPause()
         {
             var g = new TestGame();
             g.StartStage();

@@ -1,4 +1,4 @@
-// J5–J7 and the block and coin rules, played through the start program.
+// Play, game over, goal and the block and coin rules, played through the start program.
 using System.Linq;
 using UnityEngine;
 using Xunit;

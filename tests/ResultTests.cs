@@ -1,4 +1,4 @@
-// J9–J14 (issue 6): the result screen's bonuses (daily coins, video), the review dialog, the interstitial on Next,
+// The result screen's bonuses (daily coins, video), the review dialog, the interstitial on Next,
 // share, leaderboard and achievements, through the start program's scene 0 and its commands.
 using System;
 using System.IO;
@@ -46,7 +46,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J9_DailyBonusGivesHundredCoinsOncePer24Hours()
+        public void DailyBonusGivesHundredCoinsOncePer24Hours()
         {
             var g = new TestGame();
             CoinManager.Instance.AddStageCoins(-150);
@@ -74,7 +74,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J9_NoBonusShowsRouletteGapCountdownOrNothingLeft()
+        public void NoBonusShowsRouletteGapCountdownOrNothingLeft()
         {
             var g = BonusTakenWith100Coins();
             // A locked cat and too few coins: the coins still needed for the roulette, or (other draw) the countdown.
@@ -96,7 +96,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J10_VideoBonusOnEveryFifthResultGivesHundred()
+        public void VideoBonusOnEveryFifthResultGivesHundred()
         {
             var g = BonusTakenWith100Coins();
             for (int i = 1; i < 5; i++)
@@ -121,7 +121,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J11_ReviewDialogOnListedStageAndReviewCompletion()
+        public void ReviewDialogOnListedStageAndReviewCompletion()
         {
             var g = new TestGame();
             g.Do("type StageNoInput 3");
@@ -140,7 +140,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J11_LaterAsksAgainNoNeverAgain()
+        public void LaterAsksAgainNoNeverAgain()
         {
             var g = new TestGame();
             foreach (string button in new[] { "ReviewLaterButton", "ReviewNoButton" })
@@ -161,7 +161,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J12_InterstitialOnEveryThirdNextThenHomeWhenItCloses()
+        public void InterstitialOnEveryThirdNextThenHomeWhenItCloses()
         {
             var g = new TestGame();
             for (int i = 1; i <= 4; i++)
@@ -184,14 +184,14 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J12_IntervalIsFiveWithoutTheAdConfigFile()
+        public void IntervalIsFiveWithoutTheAdConfigFile()
         {
             new TestGame(www: Directory.CreateTempSubdirectory("gakeneko-www").FullName).Do("wait 1");
             Assert.Equal(5, PreferenceManager.loadInterstitialAdInterval());
         }
 
         [Fact]
-        public void J13_ShareFromHomeAndResult()
+        public void ShareFromHomeAndResult()
         {
             var g = new TestGame();
             Assert.Contains(Device + "shareSNS(暇つぶしに良い！", g.Do("click ShareButton"));
@@ -203,7 +203,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J14_LeaderboardAchievementsAndClearedStages()
+        public void LeaderboardAchievementsAndClearedStages()
         {
             var g = new TestGame();
             Assert.Contains(Device + "showLeaderboard()", g.Do("click LeaderboardButton"));

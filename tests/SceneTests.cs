@@ -1,4 +1,4 @@
-// J18 character select (scene 1) and J19 roulette (scene 2), through the start program's scenes and commands.
+// Character select (scene 1) and roulette (scene 2), through the start program's scenes and commands.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -18,7 +18,7 @@ namespace GakeNeko.Tests
         static string PlayerLook => Look(TestGame.Player.transform.FindChild("mesh").gameObject);
 
         [Fact]
-        public void J18_CharacterSelect_ChoosesAnUnlockedCat_AndTheGameWearsIt()
+        public void CharacterSelect_ChoosesAnUnlockedCat_AndTheGameWearsIt()
         {
             var game = new TestGame();
             CharacterManager.Instance.UnlockCharacter(3);
@@ -67,7 +67,7 @@ namespace GakeNeko.Tests
         }
 
         [Fact]
-        public void J19_Roulette_PrizeBonus_PaysAndUnlocksARandomLockedCat()
+        public void Roulette_PrizeBonus_PaysAndUnlocksARandomLockedCat()
         {
             var game = new TestGame();
             game.PlayToFall();
